@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class RE_Car : RoadElement
+{
+    public SpriteRenderer refSprite;
+    public Color[] colors;
+
+    private void Start()
+    {
+        // colors must not be empty, or indexing throws.
+        refSprite.color = colors[Random.Range(0, colors.Length)];
+    }
+}
