@@ -236,7 +236,7 @@ public class ManagerGame : MonoBehaviour
     /// <summary>
     /// curTimeObjectiveIncre is not reset here, so leftover time carries into the next objective.
     /// </summary>
-    public void SetObjective(SpecialObjective objective, float time)
+    public void SetObjective(SpecialObjective objective, float time = 1.5f)
     {
         currentSpecialObjective = objective;
         timeObjective = time;
