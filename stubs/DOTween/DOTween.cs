@@ -159,58 +159,40 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        static T Set<T>(T t, Action<T> change) where T : Tween
         {
-            t.ease = ease;
+            change(t);
             return t;
         }
 
-        public static T SetDelay<T>(this T t, float delay) where T : Tween
-        {
-            t.delay = delay;
-            return t;
-        }
-
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => Set(t, tween => tween.ease = ease);
+        public static T SetDelay<T>(this T t, float delay) where T : Tween => Set(t, tween => tween.delay = delay);
         /// <summary>True: the tween runs on unscaled time.</summary>
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            t.unscaled = isIndependentUpdate;
-            return t;
-        }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onComplete = action;
-            return t;
-        }
-
+        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween => Set(t, tween => tween.unscaled = isIndependentUpdate);
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween => Set(t, tween => tween.onComplete = action);
         /// <summary>-1 loops forever.</summary>
-        public static T SetLoops<T>(this T t, int loops) where T : Tween
-        {
-            t.loops = loops;
-            return t;
-        }
-
+        public static T SetLoops<T>(this T t, int loops) where T : Tween => Set(t, tween => tween.loops = loops);
         public static T Play<T>(this T t) where T : Tween => t;
     }
 
     public static class ShortcutExtensions
     {
+        /// <summary>The setter is made when the tween starts, after its delay, so it reads the start value then.</summary>
         static Tweener To(object target, float duration, Func<Action<float>> setup) =>
             DOTween.Add(new Tweener { target = target, duration = duration, setup = setup });
 
-        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) => To(target, duration, () =>
+        static Tweener To(object target, float duration, Func<float> getter, Action<float> setter, float endValue) => To(target, duration, () =>
         {
-            float from = target.alpha;
-            return t => target.alpha = Mathf.Lerp(from, endValue, t);
+            float from = getter();
+            return t => setter(Mathf.Lerp(from, endValue, t));
         });
 
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
+            To(target, duration, () => target.alpha, alpha => target.alpha = alpha, endValue);
+
         /// <summary>For Image and Text alike.</summary>
-        public static Tweener DOFade(this Graphic target, float endValue, float duration) => To(target, duration, () =>
-        {
-            float from = target.color.a;
-            return t => target.color = new Color(target.color.r, target.color.g, target.color.b, Mathf.Lerp(from, endValue, t));
-        });
+        public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
+            To(target, duration, () => target.color.a, alpha => target.color = new Color(target.color.r, target.color.g, target.color.b, alpha), endValue);
 
         public static Tweener DOAnchorMax(this RectTransform target, Vector2 endValue, float duration) => To(target, duration, () =>
         {
@@ -218,17 +200,11 @@ namespace DG.Tweening
             return t => target.anchorMax = new Vector2(Mathf.Lerp(from.x, endValue.x, t), Mathf.Lerp(from.y, endValue.y, t));
         });
 
-        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration) => To(target, duration, () =>
-        {
-            float from = target.anchoredPosition.y;
-            return t => target.anchoredPosition = new Vector2(target.anchoredPosition.x, Mathf.Lerp(from, endValue, t));
-        });
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration) =>
+            To(target, duration, () => target.anchoredPosition.y, y => target.anchoredPosition = new Vector2(target.anchoredPosition.x, y), endValue);
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration) => To(target, duration, () =>
-        {
-            float from = target.position.y;
-            return t => target.position = new Vector3(target.position.x, Mathf.Lerp(from, endValue, t), target.position.z);
-        });
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration) =>
+            To(target, duration, () => target.position.y, y => target.position = new Vector3(target.position.x, y, target.position.z), endValue);
 
         /// <summary>Completes every running tween on the target: end value, then OnComplete.</summary>
         public static int DOComplete(this Component target)

@@ -45,7 +45,6 @@ namespace UnityEngine
     {
         public Color color = Color.white;
         public bool flipX;
-        public Sprite sprite;
     }
 
     public class Sprite : Object

@@ -5,6 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -38,7 +39,7 @@ namespace UnityEngine
                 {
                     for (var type = from.GetType(); type != typeof(Component); type = type.BaseType)
                     {
-                        foreach (var field in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+                        foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         {
                             var value = field.GetValue(from);
                             field.SetValue(pair.Value, value is Object o && map.TryGetValue(o, out var cloned) ? cloned : value);
