@@ -10,8 +10,7 @@ namespace UnityEngine
 
         public Vector2(float x, float y)
         {
-            this.x = x;
-            this.y = y;
+            (this.x, this.y) = (x, y);
         }
 
         public static Vector2 zero => new Vector2(0, 0);
@@ -23,9 +22,7 @@ namespace UnityEngine
 
         public Vector3(float x, float y, float z)
         {
-            this.x = x;
-            this.y = y;
-            this.z = z;
+            (this.x, this.y, this.z) = (x, y, z);
         }
 
         public static Vector3 zero => new Vector3(0, 0, 0);
@@ -45,10 +42,7 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w)
         {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
+            (this.x, this.y, this.z, this.w) = (x, y, z, w);
         }
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
@@ -87,10 +81,7 @@ namespace UnityEngine
 
         public Color(float r, float g, float b, float a)
         {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
+            (this.r, this.g, this.b, this.a) = (r, g, b, a);
         }
 
         public static Color white => new Color(1, 1, 1, 1);
@@ -102,10 +93,7 @@ namespace UnityEngine
 
         public Color32(byte r, byte g, byte b, byte a)
         {
-            this.r = r;
-            this.g = g;
-            this.b = b;
-            this.a = a;
+            (this.r, this.g, this.b, this.a) = (r, g, b, a);
         }
 
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
