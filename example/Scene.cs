@@ -100,6 +100,7 @@ public static class Scene
         tree.refTransform = tree.refSpriteRenderer.transform;
         var traffic = Prefab<RE_Car>("Car");
         traffic.speed = 2;
+        traffic.randomSpeed = new Vector2(0.5f, 1);
         traffic.refSprite = traffic.gameObject.AddComponent<SpriteRenderer>();
         traffic.colors = new[] { new Color(1, 0, 0, 1), new Color(0, 0, 1, 1), new Color(1, 1, 0, 1) };
         traffic.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(0.8f, 1.6f);

@@ -9,7 +9,7 @@ public class RoadElement : MonoBehaviour
     public float speed;
     public Vector2 randomSpeed = Vector2.zero;
     public float destroyPosition = -10f;
-    private void Start()
+    protected virtual void Start()
     {
         // Integer-free float range; with the default zero vector the speed is unchanged.
         speed += Random.Range(randomSpeed.x, randomSpeed.y);

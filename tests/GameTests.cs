@@ -144,6 +144,7 @@ public class GameTests
                     traffic = true;
                     Assert.Equal(1.6f, Math.Abs(trafficCar.transform.position.x), 3);
                     Assert.Contains(trafficCar.refSprite.color, trafficCar.colors);
+                    Assert.InRange(trafficCar.speed, 2.5f, 3);
                 }
                 if (element is RE_RoadDeco deco)
                 {
