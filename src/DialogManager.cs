@@ -61,8 +61,10 @@ public class DialogManager : MonoBehaviour
             ManagerGame.instance.SaveGame();
         }
 
-        // SetLevel can call SetDialog itself when the theme changes.
+        // SetLevel can call SetDialog itself when the theme changes. That call has then shown the
+        // new group's first dialog and started its timer, so this one stops here.
         if(newDialog.curLevelID >= 0) LevelManager.instance.SetLevel(newDialog.curLevelID);
+        if (currentDialog != newDialog) return;
 
         refText.text = currentDialog.text;
         if(currentDialog.face != null)
@@ -98,26 +100,27 @@ public class DialogManager : MonoBehaviour
     }
     public IEnumerator routineDialog()
     {
-        yield return new WaitForSeconds(currentDialog.timerText);
+        Dialog dialog = currentDialog;
+        yield return new WaitForSeconds(dialog.timerText);
 
         HideDialog();
 
-        // noAnswerOption.dialog must not be null, and empty text means no follow-up. After
-        // SetDialog, currentDialog is the follow-up, so the steps below read its fields.
-        if(currentDialog.noAnswerOption.dialog.text != string.Empty)
+        // noAnswerOption.dialog must not be null, and empty text means no follow-up. The follow-up
+        // runs its own timer; the steps below still apply this dialog's fields.
+        if(dialog.noAnswerOption.dialog.text != string.Empty)
         {
-            SetDialog(currentDialog.noAnswerOption.dialog);
+            SetDialog(dialog.noAnswerOption.dialog);
         }
 
-        if (currentDialog.faceAfterDialog != null)
+        if (dialog.faceAfterDialog != null)
         {
-            refImageFace.sprite = currentDialog.faceAfterDialog.baseSprite;
-            refImageFaceLight.sprite = currentDialog.faceAfterDialog.lightSprite;
+            refImageFace.sprite = dialog.faceAfterDialog.baseSprite;
+            refImageFaceLight.sprite = dialog.faceAfterDialog.lightSprite;
         }
 
-        if (currentDialog.nextLevelID >= 0) LevelManager.instance.SetLevel(currentDialog.nextLevelID);
+        if (dialog.nextLevelID >= 0) LevelManager.instance.SetLevel(dialog.nextLevelID);
 
-        yield return new WaitForSeconds(currentDialog.timerBeforeNextDialog);
+        yield return new WaitForSeconds(dialog.timerBeforeNextDialog);
 
         // Advances the group index whichever option dialog was shown.
         NextDialog();
@@ -156,12 +159,12 @@ public class DialogManager : MonoBehaviour
 
             DialogOption dialogOption = currentDialog.dialogOptions[answerId];
 
+            // The timer is stopped before the answer's delay, so its no-answer path can't run.
+            StopCoroutine(curRoutineDialog);
+
             yield return new WaitForSeconds(dialogOption.delayBeforeAnswer);
 
             ManagerGame.instance.UpdateLoveBarValue(dialogOption.barValue);
-
-            // The timer keeps running through the answer delay and is stopped only here.
-            StopCoroutine(curRoutineDialog);
 
             SetDialog(dialogOption.dialog);
         }

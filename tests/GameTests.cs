@@ -61,7 +61,7 @@ public class GameTests
         Play("click launch", "wait 2");
         Assert.Equal(("Hey, thanks for picking me up!", 1f), (text, dialog.refCanvasGroup.alpha));
         Play("wait 3.2");
-        Assert.Equal("...Not a talker, huh?", text);
+        Assert.Equal(("...Not a talker, huh?", "smile"), (text, dialog.refImageFace.sprite.name));
         Play("wait 5");
         Assert.Equal("sad", dialog.refImageFace.sprite.name);
         Play("wait 2");
@@ -80,13 +80,15 @@ public class GameTests
     public void AnswerShowsItsDialogAndMovesTheMeter()
     {
         Start();
-        Play("click launch", "wait 1");
+        Play("click launch", "wait 4.8");
         Assert.Equal(new[] { true, true, false }, buttonsShown);
         Assert.Equal("You owe me gas money.", dialog.refUIButtonsAnswer[1].refText.text);
         Play("click answer 0");
         Assert.Equal(new[] { false, false, false }, buttonsShown);
         Assert.Equal(0, game.loveValue);
-        Play("wait 1");
+        Play("wait 0.5");
+        Assert.Equal("Hey, thanks for picking me up!", text);
+        Play("wait 0.5");
         Assert.Equal(("You're sweet.", 10f), (text, game.loveValue));
     }
 
@@ -167,6 +169,17 @@ public class GameTests
         Assert.Equal("Day", LevelManager.instance.refPPBehavior.profile.name);
         Play("wait 3.5");
         Assert.Equal("Night", LevelManager.instance.refPPBehavior.profile.name);
+
+        Start(2, 2);
+        Engine.scenes[0] = () =>
+        {
+            Scene.Build();
+            All<LevelManager>()[0].levelGroup.levelDatas[2].levelTheme.dialogGroup.dialogs[2].curLevelID = 0;
+        };
+        Engine.LoadScene(0);
+        Engine.Step(1 / 60f);
+        Play("click answer 0", "wait 5.5");
+        Assert.Equal(("You're sweet.", 1f, 0), (text, dialog.refCanvasGroup.alpha, LevelManager.instance.levelIndex));
     }
 
     [Fact]
