@@ -298,12 +298,12 @@ public class ManagerGame : MonoBehaviour
     /// </summary>
     public void UpdateLoveBarValue(float value)
     {
-        float newValue = loveValue;
+        float oldValue = loveValue;
         loveValue += value;
         loveValue = Mathf.Clamp(loveValue, 0, 100);
-        if (loveValue != newValue)
+        if (loveValue != oldValue)
         {
-            if (loveValue > newValue)
+            if (loveValue > oldValue)
             {
                 UpdateLoveBar(true);
             }
