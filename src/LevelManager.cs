@@ -74,7 +74,7 @@ public class LevelManager : MonoBehaviour
                 var obstacleRandom = level.obstacles[Random.Range(0, level.obstacles.Length)];
                 var positions = obstacleRandom.spawnPoints[Random.Range(0, obstacleRandom.spawnPoints.Length)];
                 float targetPosition = Random.Range(positions.x, positions.y);
-                var obj = Instantiate(obstacleRandom.prefabObstacle, transform.position + new Vector3(targetPosition, 0, 0), Quaternion.identity);
+                Instantiate(obstacleRandom.prefabObstacle, transform.position + new Vector3(targetPosition, 0, 0), Quaternion.identity);
             }
         }
 
@@ -86,7 +86,7 @@ public class LevelManager : MonoBehaviour
             {
                 timeSpawnSideElement = Random.Range(level.levelTheme.timeSpawnRangeSideElement.x, level.levelTheme.timeSpawnRangeSideElement.y);
                 curTimeSpawnSideElement = 0;
-                var objSideElement = Instantiate(level.levelTheme.sideElements[Random.Range(0, level.levelTheme.sideElements.Length)], transform.position + new Vector3(0, 2, 0), Quaternion.identity);
+                Instantiate(level.levelTheme.sideElements[Random.Range(0, level.levelTheme.sideElements.Length)], transform.position + new Vector3(0, 2, 0), Quaternion.identity);
             }
         }
 
